@@ -1,0 +1,10 @@
+using System;
+namespace EIDSettingsConversion.Enums
+{
+    public enum ParameterTypeEnum
+    {
+        Basic,
+        Array,
+        LookupTable
+    }
+}
