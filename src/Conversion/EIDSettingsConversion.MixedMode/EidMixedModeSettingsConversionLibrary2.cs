@@ -140,7 +140,7 @@ namespace EIDSettingsConversion
         if (bs.Value.ToString() == "CATCoilLE")
         {
           settingsAccess.AddTargetBasicSetting($"Configuration.Profile Management.Slot{num:00}.Slot{num:00}CoilType", "CATCoil");
-          userMessages.AddInformation($"Remapped Configuration.Profile Management.Slot{num: 00}.Slot{num: 00}CoilType from CATCoilLE to CATCoil.");
+          userMessages.AddInformation($"Remapped Configuration.Profile Management.Slot{num:00}.Slot{num:00}CoilType from CATCoilLE to CATCoil.");
         }
         else
         {
@@ -261,7 +261,7 @@ namespace EIDSettingsConversion
         if (bs.Value.ToString() == "CATCoilLE")
         {
           settingsAccess.AddTargetBasicSetting($"Configuration.Profile Management.Slot{num:00}.Slot{num:00}CoilType", "CATCoil");
-          userMessages.AddInformation($"Remapped Configuration.Profile Management.Slot{num: 00}.Slot{num: 00}CoilType from CATCoilLE to CATCoil.");
+          userMessages.AddInformation($"Remapped Configuration.Profile Management.Slot{num:00}.Slot{num:00}CoilType from CATCoilLE to CATCoil.");
         }
         else
         {
@@ -324,7 +324,7 @@ namespace EIDSettingsConversion
         if (bs.Value.ToString() == "CATCoilLE")
         {
           settingsAccess.AddTargetBasicSetting($"Configuration.Profile Management.Slot{num:00}.Slot{num:00}CoilType", "CATCoil");
-          userMessages.AddInformation($"Remapped Configuration.Profile Management.Slot{num: 00}.Slot{num: 00}CoilType from CATCoilLE to CATCoil.");
+          userMessages.AddInformation($"Remapped Configuration.Profile Management.Slot{num:00}.Slot{num:00}CoilType from CATCoilLE to CATCoil.");
         }
         else
         {

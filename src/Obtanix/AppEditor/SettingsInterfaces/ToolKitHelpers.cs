@@ -8,7 +8,7 @@ namespace EIDSettingsConversion.Extensions
     {
         #region Stacks
         #region Path Helpers
-        public static void GetSettingNameWithoutPath(string fullpath, out string name)
+        public static void GetSettingNameWithoutPath(this string fullpath, out string name)
         {
             if (!string.IsNullOrEmpty(fullpath))
             {
@@ -49,7 +49,7 @@ namespace EIDSettingsConversion.Extensions
         /// <param name="setting"></param>
         /// <param name="values"></param>
         /// <returns></returns>
-        public static bool GetArraySettingAsDoubleArray(IArraySetting1 setting, out double[] values)
+        public static bool GetArraySettingAsDoubleArray(this IArraySetting1 setting, out double[] values)
         {
             try
             {

@@ -1,0 +1,9 @@
+using System;
+
+namespace Obtanix.SettingsConversion
+{
+    public interface IBasicSetting1
+    {
+        IConvertible Value { get; }
+    }
+}
