@@ -21,6 +21,9 @@ namespace EIDSettingsConversion.Tests
             }))
             .ToArray();
 
+        // the settings that every 011_482 conversion reads
+        private static readonly string[] CoilTypes = Required.Where(s => s.Contains("CoilType")).ToArray();
+
         private static (Dictionary<string, string> Target, List<string> Messages) Convert(string revision, params string[] lines)
         {
             var settingsAccess = new SettingsAccess(new[] { "EidMixedMode_2Stack_2Stroke_" + revision }.Concat(lines));
@@ -78,7 +81,7 @@ namespace EIDSettingsConversion.Tests
         [Fact]
         public void Convert_011_482()
         {
-            var (target, messages) = Convert("011_482", Required.Where(s => s.Contains("CoilType")).Concat(new[]
+            var (target, messages) = Convert("011_482", CoilTypes.Concat(new[]
             {
                 $"{Key1} = [1.0, 1.3125, 0.5625, 1.4375, 1.0]",
                 "Control.DOut.DOutStateControlSelect = FiringStatus",
@@ -141,7 +144,7 @@ namespace EIDSettingsConversion.Tests
         [Fact]
         public void CAT7E5324TRKey_AdvancingEdgeGivesFallingEdgeValues()
         {
-            var (target, messages) = Convert("011_482", Required.Where(s => s.Contains("CoilType"))
+            var (target, messages) = Convert("011_482", CoilTypes
                 .Append($"{Key1} = [1.0, 0.6875, 1.8125, 0.75, 1.0]").ToArray());
 
             Assert.Equal("[0.5, 0.1875, 0.1875, 0.1875, 0.5, 0.5]", target[Key1]);
@@ -151,7 +154,7 @@ namespace EIDSettingsConversion.Tests
         [Fact]
         public void CAT7E5324TRKey_OtherKeyWithSelectorWarnsAndStays()
         {
-            var (target, messages) = Convert("011_482", Required.Where(s => s.Contains("CoilType")).Concat(new[]
+            var (target, messages) = Convert("011_482", CoilTypes.Concat(new[]
             {
                 $"{Key1} = [1, 2, 3, 4, 5]",
                 "Configuration.Encoder.EidGroup.Cam.EidCam_PatternSelector = CAT7E5324TR",
