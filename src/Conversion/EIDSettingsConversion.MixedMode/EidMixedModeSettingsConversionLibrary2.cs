@@ -529,8 +529,8 @@ namespace EIDSettingsConversion
 
           for (int i = 0; i < 16; ++i)
           {
-            var sourceString = $"";
-            var targetString = $"";
+            var sourceString = "";
+            var targetString = "";
 
             switch (t)
             {

@@ -15,7 +15,7 @@ namespace EIDSettingsConversion.Extensions
                 int li_lastIndex = fullpath.LastIndexOf('.');
                 if (li_lastIndex >= 0)
                 {
-                    name = fullpath.Substring((li_lastIndex + 1), ((fullpath.Length - li_lastIndex) - 1));
+                    name = fullpath.Substring(li_lastIndex + 1, fullpath.Length - li_lastIndex - 1);
                     return;
                 }
                 name = fullpath;
